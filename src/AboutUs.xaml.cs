@@ -29,7 +29,7 @@ namespace TrackSanta {
 
 			// The banner is added only while the remove-ads flag reads false. As the last child
 			// with EndAndExpand, it sits below the text at the bottom of the page.
-			if(!Utils.GetApplicationPropertyBoolValue("jaltarix_remove_ads")) {
+			if(!Utils.GetApplicationPropertyBoolValue("santa_tracker_remove_ads")) {
                 //Set an AdMob banner ad at the end of this form
                 AdMobView ad = new AdMobView {
                     AdUnitId = Utils.GetAdUnitID(),

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Tracker.Menu;
 using Tracker.DAL;
 
 namespace TrackSanta
@@ -14,7 +13,7 @@ namespace TrackSanta
         /// property gets the same instance and text set through it shows wherever that instance is
         /// displayed.
         /// </summary>
-        static Tracker.DAL.TrackerDatabase database;
+        static TrackerDatabase database;
         static Label statusLabel;
         static Label statusValueLabel;
         static Label actionLabel;
@@ -156,7 +155,7 @@ namespace TrackSanta
         public App()
         {
             InitializeComponent();
-            MainPage = new NavigationPage(new Index());
+            MainPage = new NavigationPage(new NavigationMain());
         }
 
         protected override void OnStart()

@@ -20,7 +20,7 @@ namespace TrackSanta
             test.Children.Add(image);
             NavigationPage.SetTitleView(this, test);
             var rss = new XmlDocument();
-            var url = new XmlTextReader("https://feed-host.example/category/blog/feed/");
+            var url = new XmlTextReader(Environment.GetEnvironmentVariable("BLOG_FEED_URL") ?? "https://feed-host.example/category/blog/feed/");
             // With no resolver, external DTDs and entities referenced by the feed are not fetched.
             url.XmlResolver = null;
             rss.Load(url);

@@ -196,6 +196,10 @@ namespace TrackSanta
             gridWrapper.Children.Add(youtubeButton, 0, 3);
             gridWrapper.Children.Add(youtubeStackLayout, 1, 3);
 
+            // fifth row
+            gridWrapper.Children.Add(emailButton, 0, 4);
+            gridWrapper.Children.Add(emailStackLayout, 1, 4);
+
 
             // Holds the grid first and, when ads are shown, the banner after it.
             StackLayout topStack = new StackLayout
