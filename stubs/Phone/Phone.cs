@@ -46,7 +46,7 @@ namespace Phone
         }
 
         /// <summary>A line of input: a number taps that thing ("N URL" follows a link in a web view),
-        /// "back" goes back, anything else only shows the screen again.</summary>
+        /// "back" goes back, an empty line only lets the screen be shown again.</summary>
         public void Input(string line)
         {
             string[] words = line.Trim().Split(' ', 2);

@@ -7,17 +7,17 @@ namespace Plugin.SimpleAudioPlayer
 {
     public class SimpleAudioPlayer
     {
-        public Stream Sound { get; private set; }
+        Stream sound;
         public bool IsPlaying { get; private set; }
 
         public bool Load(Stream audioStream)
         {
             Stop();
-            Sound = audioStream;
+            sound = audioStream;
             return audioStream != null;
         }
 
-        public void Play() => Playing(Sound != null);
+        public void Play() => Playing(sound != null);
 
         public void Stop() => Playing(false);
 
