@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Xml;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -20,54 +21,71 @@ namespace TrackSanta
             test.Children.Add(image);
             NavigationPage.SetTitleView(this, test);
             var rss = new XmlDocument();
-            var url = new XmlTextReader(Environment.GetEnvironmentVariable("BLOG_FEED_URL") ?? "https://feed-host.example/category/blog/feed/");
-            // With no resolver, external DTDs and entities referenced by the feed are not fetched.
-            url.XmlResolver = null;
-            rss.Load(url);
-            // Only item elements under an rss root's channel match; a feed with no items leaves
-            // the page empty.
-            var list = rss.SelectNodes("rss/channel/item");
+            // The feed is read off the main thread, so the page shows at once and a slow network
+            // doesn't freeze it.
+            var loading = Task.Run(() =>
+            {
+                using (var url = new XmlTextReader(Environment.GetEnvironmentVariable("BLOG_FEED_URL") ?? "https://feed-host.example/category/blog/feed/"))
+                {
+                    // With no resolver, external DTDs and entities referenced by the feed are not fetched.
+                    url.XmlResolver = null;
+                    rss.Load(url);
+                }
+            });
             var scrollView = new ScrollView();
             var stackLayout = new StackLayout() { Spacing = 0, Padding = new Thickness(10, 0, 10, 10), Orientation = StackOrientation.Vertical };
             Content = scrollView;
             scrollView.Content = stackLayout;
-            foreach (XmlNode node in list)
+            // The posts are added on the main thread once the feed is read. A feed that can't be
+            // read, such as with no network, gives an alert and leaves the page empty.
+            loading.ContinueWith(loaded =>
             {
-                // Each item needs title, pubDate and dc:creator elements, or the lookup returns
-                // null and this throws.
-                var title = SetTitle(node.SelectSingleNode("title").InnerText);
-                var pubdate = SetPublishDate(node.SelectSingleNode("pubDate").InnerText, node["dc:creator"].InnerText);
-                var description = SetDescription(node.SelectSingleNode("description").InnerText);
-                stackLayout.Children.Add(title);
-                stackLayout.Children.Add(pubdate);
-                var blogPost = new WebView();
-                // Links starting with "http" (so also "https") open in the browser and are
-                // cancelled, keeping each post's own view on its content.
-                blogPost.Navigating += (s, e) => {
-                    if(e.Url.StartsWith("http"))
-                    {
-                        try
+                if (loaded.IsFaulted)
+                {
+                    DisplayAlert("Alert", "The blog could not be loaded.  Please try again.", "OK");
+                    return;
+                }
+                // Only item elements under an rss root's channel match; a feed with no items leaves
+                // the page empty.
+                var list = rss.SelectNodes("rss/channel/item");
+                foreach (XmlNode node in list)
+                {
+                    // Each item needs title, pubDate and dc:creator elements, or the lookup returns
+                    // null and this throws.
+                    var title = SetTitle(node.SelectSingleNode("title").InnerText);
+                    var pubdate = SetPublishDate(node.SelectSingleNode("pubDate").InnerText, node["dc:creator"].InnerText);
+                    var description = SetDescription(node.SelectSingleNode("description").InnerText);
+                    stackLayout.Children.Add(title);
+                    stackLayout.Children.Add(pubdate);
+                    var blogPost = new WebView();
+                    // Links starting with "http" (so also "https") open in the browser and are
+                    // cancelled, keeping each post's own view on its content.
+                    blogPost.Navigating += (s, e) => {
+                        if(e.Url.StartsWith("http"))
                         {
-                            Uri uri = new Uri(e.Url);
-                            Launcher.OpenAsync(uri);
+                            try
+                            {
+                                Uri uri = new Uri(e.Url);
+                                Launcher.OpenAsync(uri);
+                            }
+                            catch (Exception)
+                            {
+                                // Ignore. Embedded page resources (such as tracking images) may raise
+                                // navigation requests that the launcher cannot open as web pages.
+                            }
+                            e.Cancel = true;
                         }
-                        catch (Exception)
-                        {
-                            // Ignore. Embedded page resources (such as tracking images) may raise
-                            // navigation requests that the launcher cannot open as web pages.
-                        }
-                        e.Cancel = true;
-                    }
-                };
-                var htmlWebViewSource = new HtmlWebViewSource();
-                // The feed description is HTML, so it is shown in a WebView rather than as plain
-                // label text.
-                htmlWebViewSource.Html = description.Text;
-                blogPost.Source = htmlWebViewSource;
-                // Each post gets a fixed 270-unit box, whatever the length of its content.
-                blogPost.HeightRequest = 270;
-                stackLayout.Children.Add(blogPost);
-            }
+                    };
+                    var htmlWebViewSource = new HtmlWebViewSource();
+                    // The feed description is HTML, so it is shown in a WebView rather than as plain
+                    // label text.
+                    htmlWebViewSource.Html = description.Text;
+                    blogPost.Source = htmlWebViewSource;
+                    // Each post gets a fixed 270-unit box, whatever the length of its content.
+                    blogPost.HeightRequest = 270;
+                    stackLayout.Children.Add(blogPost);
+                }
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         Label SetTitle(string title)

@@ -143,7 +143,7 @@ namespace TrackSanta
             }
             // Each tick recomputes the span from the clock instead of decrementing it, so timer
             // delay never accumulates into the display.
-            Device.StartTimer(new TimeSpan(0, 0, 1), () =>
+            _tick = () =>
             {
                 _timeTillChristmas = Utils.Christmas().AddDays(-1).AddHours(5) - Utils.GetESTNow();
                 if (_timeTillChristmas > new TimeSpan(0, 0, 0))
@@ -162,10 +162,10 @@ namespace TrackSanta
                     _lSecondsValue.Text = "0";
                 }
 
-                // The callback returns true on every tick, so the timer never stops itself, even
-                // after the countdown reaches zero.
+                // The callback returns true on every tick, even after the countdown reaches zero;
+                // the timer that OnAppearing starts stops once the page disappears.
                 return true; // True = Repeat again, False = Stop the timer
-            });
+            };
 
             #region StackLayouts
             StackLayout _slDaysAndValue = new StackLayout
@@ -226,6 +226,22 @@ namespace TrackSanta
             }
 
             Content = _slInfo;
+        }
+
+        Func<bool> _tick;
+        int _visits;
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            int _visit = ++_visits;
+            Device.StartTimer(new TimeSpan(0, 0, 1), () => _visit == _visits && _tick());
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            _visits++;
         }
     }
 }

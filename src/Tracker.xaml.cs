@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.IO;
@@ -187,16 +188,16 @@ namespace TrackSanta
             App.LocationValueLabel.Text != Utils.LAST_STOP)
         {
           // Past 1,800 the count grows by 0–126 per second instead of 0–2.
-          if (Convert.ToInt64(App.ActionValueLabel.Text.Replace(",", "")) > 1800)
+          if (long.Parse(App.ActionValueLabel.Text, NumberStyles.AllowThousands) > 1800)
           {
             //Entering the last city, super fast
             App.ActionValueLabel.Text = String.Format("{0:n0}",
-                Convert.ToInt64(App.ActionValueLabel.Text.Replace(",", "")) + rand.Next(0, 127));
+                long.Parse(App.ActionValueLabel.Text, NumberStyles.AllowThousands) + rand.Next(0, 127));
           }
           else
           {
             App.ActionValueLabel.Text = String.Format("{0:n0}",
-                Convert.ToInt64(App.ActionValueLabel.Text.Replace(",", "")) + rand.Next(0, 3));
+                long.Parse(App.ActionValueLabel.Text, NumberStyles.AllowThousands) + rand.Next(0, 3));
           }
         }//ActionValueLabel update if home is not resting
         else if (App.LocationValueLabel.Text == Utils.LAST_STOP)
@@ -219,7 +220,7 @@ namespace TrackSanta
                  App.StatusValueLabel.Text != Utils.LAST_STOP)
         {
           App.FoodEatenValueLabel.Text = String.Format("{0:n0}",
-              Convert.ToInt64(App.FoodEatenValueLabel.Text.Replace(",", "")) + 1);
+              long.Parse(App.FoodEatenValueLabel.Text, NumberStyles.AllowThousands) + 1);
         }//FoodEatenValueLabel
 
         return true;

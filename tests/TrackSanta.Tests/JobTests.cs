@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using Plugin.SimpleAudioPlayer;
 using TrackSanta.Models;
 using Xunit;
@@ -139,13 +142,34 @@ namespace TrackSanta.Tests
                 "<description>Milk too</description></item></channel></rss>");
             Environment.SetEnvironmentVariable("BLOG_FEED_URL", feed);
             var phone = Start();
-            string[] lines = Lines(Tap(phone, "Blog"));
+            Tap(phone, "Blog");
+            phone.Wait(TimeSpan.FromSeconds(1));
+            string[] lines = Lines(phone.Screen());
 
             Assert.Equal("DECEMBER 04, 2026 BY ELF ONE", After(lines, "Sleigh check"));
             Assert.EndsWith("(web view) <a href='https://blog.example/sleigh'>Read</a>", After(lines, "DECEMBER 04, 2026 BY ELF ONE"));
             Assert.Equal("DECEMBER 01, 2026 BY MRS. CLAUS", After(lines, "Cookies"));
             Assert.EndsWith("(web view) Milk too", After(lines, "DECEMBER 01, 2026 BY MRS. CLAUS"));
             Assert.Contains("(browser) opens https://blog.example/sleigh", Printed(() => Tap(phone, "Read", "https://blog.example/sleigh")));
+        }
+
+        [Fact]
+        public void BlogShowsAtOnceAndAlertsWhenTheFeedCannotBeRead()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            Environment.SetEnvironmentVariable("BLOG_FEED_URL", $"http://localhost:{((IPEndPoint)server.LocalEndpoint).Port}/feed/");
+            // The feed's server takes the request and drops it two seconds later, with no answer.
+            server.AcceptSocketAsync().ContinueWith(async accepted =>
+            {
+                await Task.Delay(2000);
+                accepted.Result.Close();
+                server.Stop();
+            });
+            var phone = Start();
+
+            Assert.DoesNotContain("(alert)", Printed(() => Assert.Contains("== Blog ==", Tap(phone, "Blog"))));
+            Assert.Contains("(alert) Alert: The blog could not be loaded.  Please try again. [OK]", Printed(() => phone.Wait(TimeSpan.FromSeconds(3))));
         }
 
         [Fact]

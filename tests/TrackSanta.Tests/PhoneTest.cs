@@ -46,7 +46,7 @@ namespace TrackSanta.Tests
 
         protected static string After(string[] lines, string line) => lines[Array.IndexOf(lines, line) + 1];
 
-        protected static long Count(string text) => long.Parse(text.Replace(",", ""));
+        protected static long Count(string text) => long.Parse(text, NumberStyles.AllowThousands);
 
         /// <summary>What the phone's browser, mail app, speaker and alerts printed meanwhile.</summary>
         protected static string Printed(Action action)

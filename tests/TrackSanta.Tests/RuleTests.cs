@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using TrackSanta.Models;
 using Xunit;
 
@@ -36,20 +37,31 @@ namespace TrackSanta.Tests
             Assert.Contains(presents, new[] { App.ActionLabel.Text, App.ActionValueLabel.Text });
         }
 
-        [Fact]
-        public void PresentsCountUpEachSecondWhileSantaIsOutAndStopAtTheTotalAfterPagoPago()
+        [Theory]
+        [InlineData("en-US", "3,146,949,802")]
+        [InlineData("de-DE", "3.146.949.802")]
+        public void PresentsCountUpEachSecondWhileSantaIsOutAndStopAtTheTotalAfterPagoPago(string culture, string total)
         {
-            var phone = Start();
-            Tracker tracker = OpenTracker(phone);
-            MoveBunny(tracker, route, "12/24/2026 9:00 PM");
-            long before = Count(App.ActionValueLabel.Text);
-            phone.Wait(TimeSpan.FromSeconds(2.2));
-            Assert.True(Count(App.ActionValueLabel.Text) > before);
+            CultureInfo phoneCulture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                var phone = Start();
+                Tracker tracker = OpenTracker(phone);
+                MoveBunny(tracker, route, "12/24/2026 9:00 PM");
+                long before = Count(App.ActionValueLabel.Text);
+                phone.Wait(TimeSpan.FromSeconds(2.2));
+                Assert.True(Count(App.ActionValueLabel.Text) > before);
 
-            MoveBunny(tracker, App.Database.GetBunnyPinAsync().Result, "12/25/2026 7:30 AM");
-            Assert.Equal("Pago Pago, American Samoa", App.LocationValueLabel.Text);
-            phone.Wait(TimeSpan.FromSeconds(1.2));
-            Assert.Equal("3,146,949,802", App.ActionValueLabel.Text);
+                MoveBunny(tracker, App.Database.GetBunnyPinAsync().Result, "12/25/2026 7:30 AM");
+                Assert.Equal("Pago Pago, American Samoa", App.LocationValueLabel.Text);
+                phone.Wait(TimeSpan.FromSeconds(1.2));
+                Assert.Equal(total, App.ActionValueLabel.Text);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = phoneCulture;
+            }
         }
 
         [Theory]
