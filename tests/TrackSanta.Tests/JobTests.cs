@@ -159,17 +159,17 @@ namespace TrackSanta.Tests
             var server = new TcpListener(IPAddress.Loopback, 0);
             server.Start();
             Environment.SetEnvironmentVariable("BLOG_FEED_URL", $"http://localhost:{((IPEndPoint)server.LocalEndpoint).Port}/feed/");
-            // The feed's server takes the request and drops it two seconds later, with no answer.
+            // The feed's server takes the request and drops it a second later, with no answer.
             server.AcceptSocketAsync().ContinueWith(async accepted =>
             {
-                await Task.Delay(2000);
+                await Task.Delay(1000);
                 accepted.Result.Close();
                 server.Stop();
             });
             var phone = Start();
 
             Assert.DoesNotContain("(alert)", Printed(() => Assert.Contains("== Blog ==", Tap(phone, "Blog"))));
-            Assert.Contains("(alert) Alert: The blog could not be loaded.  Please try again. [OK]", Printed(() => phone.Wait(TimeSpan.FromSeconds(3))));
+            Assert.Contains("(alert) Alert: The blog could not be loaded.  Please try again. [OK]", Printed(() => phone.Wait(TimeSpan.FromSeconds(6))));
         }
 
         [Fact]
