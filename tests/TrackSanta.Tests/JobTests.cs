@@ -160,10 +160,11 @@ namespace TrackSanta.Tests
             server.Start();
             Environment.SetEnvironmentVariable("BLOG_FEED_URL", $"http://localhost:{((IPEndPoint)server.LocalEndpoint).Port}/feed/");
             // The feed's server takes the request and drops it a second later, with no answer.
-            server.AcceptSocketAsync().ContinueWith(async accepted =>
+            Task.Run(async () =>
             {
+                Socket request = await server.AcceptSocketAsync();
                 await Task.Delay(1000);
-                accepted.Result.Close();
+                request.Close();
                 server.Stop();
             });
             var phone = Start();
