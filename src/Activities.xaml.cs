@@ -34,109 +34,109 @@ namespace TrackSanta {
 
             Label lbl_description_head = SetDescription("Looking for fun, creative family Christmas activities? Here are some of the activities you can enjoy with NorthPoleLive.example.");
 
-            Image img_principles = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.santa_email.png")) };
-            Label lbl_principles = SetTitle("Santa Email");
+            Image img_santa_email = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.santa_email.png")) };
+            Label lbl_santa_email = SetTitle("Santa Email");
 
-            StackLayout image_principles_layout = new StackLayout {
+            StackLayout image_santa_email_layout = new StackLayout {
                 Children = {
-                    img_principles,
-                    lbl_principles
+                    img_santa_email,
+                    lbl_santa_email
                 },
                 Orientation = StackOrientation.Horizontal
             };
 
             // The shown text and the Uri opened on tap are separate literals, so a changed address
             // must be edited in both places.
-            Label lbl_principles_link = SetLink("https://northpolelive.example/santa-email/");
+            Label lbl_santa_email_link = SetLink("https://northpolelive.example/santa-email/");
             TapGestureRecognizer tapSantaEmail = new TapGestureRecognizer();
             // The Tapped handler is the only thing that makes this label act as a link. It hands
             // the address to the platform launcher, usually the browser.
             tapSantaEmail.Tapped += (s, e) => {
                 Launcher.OpenAsync(new Uri("https://northpolelive.example/santa-email/"));
             };
-            lbl_principles_link.GestureRecognizers.Add(tapSantaEmail);     
+            lbl_santa_email_link.GestureRecognizers.Add(tapSantaEmail);     
 
-            Label lbl_principles_desc = SetDescription("You can get FREE personalized email messages from Santa Claus during Christmas! Just fill out a simple form that is completely private.");
+            Label lbl_santa_email_desc = SetDescription("You can get FREE personalized email messages from Santa Claus during Christmas! Just fill out a simple form that is completely private.");
 
-            Image img_contact = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.shop.png")) };
-            Label lbl_contact = SetTitle("Shop");
+            Image img_shop = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.shop.png")) };
+            Label lbl_shop = SetTitle("Shop");
 
-            StackLayout image_contact_layout = new StackLayout {
+            StackLayout image_shop_layout = new StackLayout {
                 Children = {
-                    img_contact,
-                    lbl_contact
+                    img_shop,
+                    lbl_shop
                 },
                 Orientation = StackOrientation.Horizontal
             };
 
-            Label lbl_contact_link = SetLink("https://northpolelive.example/shop/");
+            Label lbl_shop_link = SetLink("https://northpolelive.example/shop/");
             TapGestureRecognizer tapShop = new TapGestureRecognizer();
             tapShop.Tapped += (s, e) => {
                 Launcher.OpenAsync(new Uri("https://northpolelive.example/shop/"));
             };
-            lbl_contact_link.GestureRecognizers.Add(tapShop); 
+            lbl_shop_link.GestureRecognizers.Add(tapShop); 
 
-            Label lbl_contact_desc = SetDescription("Your officially licensed source for JaltaRix t-shirts and apparel. Browse NorthPoleLive.example’s merchandise. Shop now. Affordable apparel.");
+            Label lbl_shop_desc = SetDescription("Your officially licensed source for JaltaRix t-shirts and apparel. Browse NorthPoleLive.example’s merchandise. Shop now. Affordable apparel.");
 
-            Image img_donate = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.games.png")) };
-            Label lbl_donate = SetTitle("Games");
+            Image img_games = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.games.png")) };
+            Label lbl_games = SetTitle("Games");
 
-            StackLayout image_donate_layout = new StackLayout {
+            StackLayout image_games_layout = new StackLayout {
                 Children = {
-                    img_donate,
-                    lbl_donate
+                    img_games,
+                    lbl_games
                 },
                 Orientation = StackOrientation.Horizontal
             };
 
-            Label lbl_donate_link = SetLink("https://northpolelive.example/santa-games/");
+            Label lbl_games_link = SetLink("https://northpolelive.example/santa-games/");
             TapGestureRecognizer tapSantaGames = new TapGestureRecognizer();
             tapSantaGames.Tapped += (s, e) => {
                 Launcher.OpenAsync(new Uri("https://northpolelive.example/santa-games/"));
             };
-            lbl_donate_link.GestureRecognizers.Add(tapSantaGames); 
+            lbl_games_link.GestureRecognizers.Add(tapSantaGames); 
 
-            Label lbl_donate_desc = SetDescription("Play our fun NorthPoleLive.example games! Play on your computer, smartphone, or tablet.");
+            Label lbl_games_desc = SetDescription("Play our fun NorthPoleLive.example games! Play on your computer, smartphone, or tablet.");
 
-            Image img_code = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.elf.png")) };
-            Label lbl_code = SetTitle("What is your elf name?");
+            Image img_elf_name = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.elf.png")) };
+            Label lbl_elf_name = SetTitle("What is your elf name?");
 
-            StackLayout image_code_layout = new StackLayout {
+            StackLayout image_elf_name_layout = new StackLayout {
                 Children = {
-                    img_code,
-                    lbl_code
+                    img_elf_name,
+                    lbl_elf_name
                 },
                 Orientation = StackOrientation.Horizontal
             };
 
-            Label lbl_code_link = SetLink("https://northpolelive.example/what-is-your-elf-name/");
+            Label lbl_elf_name_link = SetLink("https://northpolelive.example/what-is-your-elf-name/");
             TapGestureRecognizer tapElfName = new TapGestureRecognizer();
             tapElfName.Tapped += (s, e) => {
                 Launcher.OpenAsync(new Uri("https://northpolelive.example/what-is-your-elf-name/"));
             };
-            lbl_code_link.GestureRecognizers.Add(tapElfName); 
+            lbl_elf_name_link.GestureRecognizers.Add(tapElfName); 
 
-            Label lbl_code_desc = SetDescription("Have you always wanted your very own elf name? Find your elf name in two short and easy steps.");
+            Label lbl_elf_name_desc = SetDescription("Have you always wanted your very own elf name? Find your elf name in two short and easy steps.");
 
-            Image img_thanks = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.faqs.png")) };
-            Label lbl_thanks = SetTitle("More Santa FAQs");
+            Image img_faq = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.faqs.png")) };
+            Label lbl_faq = SetTitle("More Santa FAQs");
 
-            StackLayout image_thanks_layout = new StackLayout {
+            StackLayout image_faq_layout = new StackLayout {
                 Children = {
-                    img_thanks,
-                    lbl_thanks
+                    img_faq,
+                    lbl_faq
                 },
                 Orientation = StackOrientation.Horizontal
             };
 
-            Label lbl_thanks_link = SetLink("https://northpolelive.example/faqs/");
+            Label lbl_faq_link = SetLink("https://northpolelive.example/faqs/");
             TapGestureRecognizer tapFAQ = new TapGestureRecognizer();
             tapFAQ.Tapped += (s, e) => {
                 Launcher.OpenAsync(new Uri("https://northpolelive.example/faqs/"));
             };
-            lbl_thanks_link.GestureRecognizers.Add(tapFAQ); 
+            lbl_faq_link.GestureRecognizers.Add(tapFAQ); 
 
-            Label lbl_thanks_desc = SetDescription("Here are answers to some of the most frequently asked questions about Santa Claus, reindeer, elves, Christmas and more.");
+            Label lbl_faq_desc = SetDescription("Here are answers to some of the most frequently asked questions about Santa Claus, reindeer, elves, Christmas and more.");
 
             // This list, not the order of construction above, sets what users see: Games comes
             // first, then Santa Email, Shop, elf name and FAQs. Each section is its icon row, link
@@ -145,21 +145,21 @@ namespace TrackSanta {
                 Children = {
                     image_head_layout,
                     lbl_description_head,
-                    image_donate_layout,
-                    lbl_donate_link,
-                    lbl_donate_desc,
-                    image_principles_layout,
-                    lbl_principles_link,
-                    lbl_principles_desc,
-                    image_contact_layout,
-                    lbl_contact_link,
-                    lbl_contact_desc,
-                    image_code_layout,
-                    lbl_code_link,
-                    lbl_code_desc,
-                    image_thanks_layout,
-                    lbl_thanks_link,
-                    lbl_thanks_desc,
+                    image_games_layout,
+                    lbl_games_link,
+                    lbl_games_desc,
+                    image_santa_email_layout,
+                    lbl_santa_email_link,
+                    lbl_santa_email_desc,
+                    image_shop_layout,
+                    lbl_shop_link,
+                    lbl_shop_desc,
+                    image_elf_name_layout,
+                    lbl_elf_name_link,
+                    lbl_elf_name_desc,
+                    image_faq_layout,
+                    lbl_faq_link,
+                    lbl_faq_desc,
                 },
                 Margin = new Thickness(10, 10, 10, 10),
                 Orientation = StackOrientation.Vertical
