@@ -176,7 +176,7 @@ namespace TrackSanta
       List<TrackSanta.Models.BunnyPin> _bunnyPinList = App.Database.GetBunnyPinAsync().Result;
 
       // firstLoad forces the labels to be written even when the shown last stop already matches.
-      MoveBunny(_bunnyPinList, tDecember24ThisYear, tDecember25ThisYear, timeNow, true);
+      MoveSanta(_bunnyPinList, tDecember24ThisYear, tDecember25ThisYear, timeNow, true);
       var rand = new Random();
 
       //every 1 sec
@@ -213,7 +213,7 @@ namespace TrackSanta
       {
         // Dates are recomputed on every tick, so the placement follows the clock across midnight
         // and into a new year.
-        MoveBunny(_bunnyPinList, Utils.Christmas().AddDays(-1), Utils.Christmas(), Utils.GetESTNow(), false);
+        MoveSanta(_bunnyPinList, Utils.Christmas().AddDays(-1), Utils.Christmas(), Utils.GetESTNow(), false);
 
         // Food stops counting while resting at home or while the current stop is the final one.
         if (App.StatusValueLabel.Text != Utils.HOME_RESTING &&
@@ -233,22 +233,22 @@ namespace TrackSanta
     /// Pins must be in time order. Each pin time is its Time on the first date for Day "Eve",
     /// otherwise on the second date. An empty list changes no label.
     /// </summary>
-    private void MoveBunny(List<TrackSanta.Models.BunnyPin> bunnyPinList,
-      DateTime easterEve, DateTime easterSunday, DateTime rightNow, bool firstLoad)
+    private void MoveSanta(List<TrackSanta.Models.BunnyPin> bunnyPinList,
+      DateTime christmasEve, DateTime christmasDay, DateTime rightNow, bool firstLoad)
     {
-      TrackSanta.Models.BunnyPin _oneBunny = null;
+      TrackSanta.Models.BunnyPin _currentPin = null;
       int _counter = 0;
-      var _lastBin = "";
+      var _lastStop = "";
       var rand = new Random();
 
-      foreach (TrackSanta.Models.BunnyPin _bunny in bunnyPinList)
+      foreach (TrackSanta.Models.BunnyPin _pin in bunnyPinList)
       {
         // Time must parse as a time of day in the current culture, joined to the short date.
-        DateTime timeForLocation = _bunny.Day == "Eve" ?
-                                   DateTime.Parse(easterEve.ToShortDateString() + " " + _bunny.Time) :
-                                   DateTime.Parse(easterSunday.ToShortDateString() + " " + _bunny.Time);
+        DateTime timeForLocation = _pin.Day == "Eve" ?
+                                   DateTime.Parse(christmasEve.ToShortDateString() + " " + _pin.Time) :
+                                   DateTime.Parse(christmasDay.ToShortDateString() + " " + _pin.Time);
 
-        // Before the first pin, Santa is home. _oneBunny stays null here, so later pins find no
+        // Before the first pin, Santa is home. _currentPin stays null here, so later pins find no
         // match and the home values stand.
         if (_counter == 0)
         {
@@ -270,7 +270,7 @@ namespace TrackSanta
         {
           DateTime timeForPrevLocation;
 
-          //if it's the last bunny based off of origin time, just compare it to next day...
+          //if it's the last pin based off of origin time, just compare it to next day...
           if (_counter == bunnyPinList.Count - 1 && rightNow > timeForLocation)
           {
             timeForPrevLocation = timeForLocation;
@@ -280,17 +280,17 @@ namespace TrackSanta
             if (rightNow >= timeForPrevLocation &&
                rightNow < timeForLocation)
             {
-              _oneBunny = bunnyPinList[_counter];
-              _lastBin = bunnyPinList[_counter - 1].Location;
+              _currentPin = bunnyPinList[_counter];
+              _lastStop = bunnyPinList[_counter - 1].Location;
               }
           }//fake ending check
           else
           {
-            //if prev is easter eve, otherwise sunday
+            //if prev is christmas eve, otherwise christmas day
             timeForPrevLocation = bunnyPinList[_counter - 1].Day == "Eve" ?
-                                  DateTime.Parse(easterEve.ToShortDateString() + " " +
+                                  DateTime.Parse(christmasEve.ToShortDateString() + " " +
                              bunnyPinList[_counter - 1].Time) :
-                             DateTime.Parse(easterSunday.ToShortDateString() + " " +
+                             DateTime.Parse(christmasDay.ToShortDateString() + " " +
                              bunnyPinList[_counter - 1].Time);
 
             //determines if current time is within the peroid
@@ -299,42 +299,42 @@ namespace TrackSanta
             {
               // Between the previous pin and this one, Santa is at the previous pin. The stop
               // before that is the last stop, or home when the previous pin is the first.
-              _oneBunny = bunnyPinList[_counter - 1];
-              _lastBin = _counter >= 2 ? bunnyPinList[_counter - 2].Location : Utils.HOME_LOCATION;
+              _currentPin = bunnyPinList[_counter - 1];
+              _lastStop = _counter >= 2 ? bunnyPinList[_counter - 2].Location : Utils.HOME_LOCATION;
             }
           }
         }
 
-        if (_oneBunny != null)
+        if (_currentPin != null)
         {
           // Labels are rewritten only on first load, on reaching a new stop, or when leaving home
           // for the first stop. Otherwise the running counts from the timers are kept.
-          if ((firstLoad || _lastBin != App.LocationValueLabel.Text) ||
-            (_lastBin == Utils.HOME_LOCATION && App.StatusValueLabel.Text == Utils.HOME_RESTING))
+          if ((firstLoad || _lastStop != App.LocationValueLabel.Text) ||
+            (_lastStop == Utils.HOME_LOCATION && App.StatusValueLabel.Text == Utils.HOME_RESTING))
           {
             App.StatusLabel.Text = "Current Location";
-            App.StatusValueLabel.Text = _oneBunny.Location;
+            App.StatusValueLabel.Text = _currentPin.Location;
             App.ActionLabel.Text = "Presents Delivered";
             App.LocationLabel.Text = "Last Stop";
-            App.LocationValueLabel.Text = _lastBin;
+            App.LocationValueLabel.Text = _lastStop;
             // A zero low is shown exactly. Otherwise 3–18 is added, and food gets 0–3 on top of
             // its low.
-            if (_oneBunny.BasketsDeliveredLow == 0)
+            if (_currentPin.BasketsDeliveredLow == 0)
             {
               App.ActionValueLabel.Text = "0";
             }
             else
             {
-              App.ActionValueLabel.Text = String.Format("{0:n0}", _oneBunny.BasketsDeliveredLow + rand.Next(3, 19));
+              App.ActionValueLabel.Text = String.Format("{0:n0}", _currentPin.BasketsDeliveredLow + rand.Next(3, 19));
             }
-            App.FoodEatenValueLabel.Text = String.Format("{0:n0}", _oneBunny.CarrotsEatenLow + rand.Next(0, 4));
+            App.FoodEatenValueLabel.Text = String.Format("{0:n0}", _currentPin.CarrotsEatenLow + rand.Next(0, 4));
           }
           // The first matching window wins, so later pins are never checked.
           break;
         }
         _counter++;
       }
-    }//MoveBunny
+    }//MoveSanta
     #endregion
 
     #region EVENT_HANDLERS

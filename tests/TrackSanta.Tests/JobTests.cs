@@ -31,7 +31,7 @@ namespace TrackSanta.Tests
         {
             var phone = Start();
             Tap(phone, "Tracker");
-            MoveBunny((Tracker)Showing(phone), App.Database.GetBunnyPinAsync().Result, "12/24/2026 3:30 PM");
+            MoveSanta((Tracker)Showing(phone), App.Database.GetBunnyPinAsync().Result, "12/24/2026 3:30 PM");
             string[] lines = Lines(phone.Screen());
 
             Assert.Equal("Dubai, United Arab Emirates", After(lines, "Current Location"));

@@ -89,12 +89,12 @@ namespace TrackSanta.Tests
             return page;
         }
 
-        /// <summary>Places Santa on the route at an Eastern time, through the Tracker's own MoveBunny.</summary>
-        protected static void MoveBunny(Tracker tracker, List<BunnyPin> route, string easternTime)
+        /// <summary>Places Santa on the route at an Eastern time, through the Tracker's own MoveSanta.</summary>
+        protected static void MoveSanta(Tracker tracker, List<BunnyPin> route, string easternTime)
         {
             DateTime now = DateTime.Parse(easternTime, CultureInfo.InvariantCulture);
             DateTime christmas = new DateTime(now.Year, 12, 25);
-            typeof(Tracker).GetMethod("MoveBunny", BindingFlags.NonPublic | BindingFlags.Instance)
+            typeof(Tracker).GetMethod("MoveSanta", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(tracker, new object[] { route, christmas.AddDays(-1), christmas, now, true });
         }
     }

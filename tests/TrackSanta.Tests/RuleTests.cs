@@ -28,9 +28,9 @@ namespace TrackSanta.Tests
         [InlineData("12/24/2026 5:30 AM", "Stop A", "The North Pole", "0")]
         [InlineData("12/24/2026 9:00 PM", "Stop C", "Stop B", "Presents Delivered")]
         [InlineData("12/25/2026 2:00 AM", "Stop D", "Stop C", "Presents Delivered")]
-        public void MoveBunnyPlacesSantaAtTheEarlierPinAndTheOneBefore(string easternTime, string status, string lastStop, string presents)
+        public void MoveSantaPlacesSantaAtTheEarlierPinAndTheOneBefore(string easternTime, string status, string lastStop, string presents)
         {
-            MoveBunny(OpenTracker(Start()), route, easternTime);
+            MoveSanta(OpenTracker(Start()), route, easternTime);
 
             Assert.Equal(status, App.StatusValueLabel.Text);
             Assert.Equal(lastStop, App.LocationValueLabel.Text);
@@ -48,12 +48,12 @@ namespace TrackSanta.Tests
             {
                 var phone = Start();
                 Tracker tracker = OpenTracker(phone);
-                MoveBunny(tracker, route, "12/24/2026 9:00 PM");
+                MoveSanta(tracker, route, "12/24/2026 9:00 PM");
                 long before = Count(App.ActionValueLabel.Text);
                 phone.Wait(TimeSpan.FromSeconds(2.2));
                 Assert.True(Count(App.ActionValueLabel.Text) > before);
 
-                MoveBunny(tracker, App.Database.GetBunnyPinAsync().Result, "12/25/2026 7:30 AM");
+                MoveSanta(tracker, App.Database.GetBunnyPinAsync().Result, "12/25/2026 7:30 AM");
                 Assert.Equal("Pago Pago, American Samoa", App.LocationValueLabel.Text);
                 phone.Wait(TimeSpan.FromSeconds(1.2));
                 Assert.Equal(total, App.ActionValueLabel.Text);
