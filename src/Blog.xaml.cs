@@ -12,24 +12,24 @@ namespace TrackSanta
     {
         public Blog()
         {
-            StackLayout test = new StackLayout();
+            StackLayout titleView = new StackLayout();
             Image image = new Image();
             // The factory is called when the image loads, so the resource stream is opened then
             // rather than here.
             image.Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.logo_text.png"));
             image.HeightRequest = 45;
-            test.Children.Add(image);
-            NavigationPage.SetTitleView(this, test);
+            titleView.Children.Add(image);
+            NavigationPage.SetTitleView(this, titleView);
             var rss = new XmlDocument();
             // The feed is read off the main thread, so the page shows at once and a slow network
             // doesn't freeze it.
             var loading = Task.Run(() =>
             {
-                using (var url = new XmlTextReader(Environment.GetEnvironmentVariable("BLOG_FEED_URL") ?? "https://feed-host.example/category/blog/feed/"))
+                using (var reader = new XmlTextReader(Environment.GetEnvironmentVariable("BLOG_FEED_URL") ?? "https://feed-host.example/category/blog/feed/"))
                 {
                     // With no resolver, external DTDs and entities referenced by the feed are not fetched.
-                    url.XmlResolver = null;
-                    rss.Load(url);
+                    reader.XmlResolver = null;
+                    rss.Load(reader);
                 }
             });
             var scrollView = new ScrollView();
