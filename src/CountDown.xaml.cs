@@ -17,7 +17,7 @@ namespace TrackSanta
             StackLayout _sl = new StackLayout();
             Image _iLogo = new Image()
             {
-                Source = ImageSource.FromStream(() => Utils.GetStream($"TrackSanta.Images.logo_text.png")),
+                Source = ImageSource.FromStream(() => Utils.GetStream("TrackSanta.Images.logo_text.png")),
                 HeightRequest = 45
             };
             _sl.Children.Add(_iLogo);

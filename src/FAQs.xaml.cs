@@ -43,9 +43,9 @@ namespace TrackSanta
             TapGestureRecognizer t_3 = SetTap(a_3);
             q_3.GestureRecognizers.Add(t_3);
 
-            Label q_4 = SetQuestion($"How much does Santa weigh?");
-            Label a_4 = SetAnswer($"Santa is a bit big around the waist, but he needs to put on extra weight each year because he burns a lot of calories and pounds during Christmas week."+
-                $"Santa is believed to weigh between 250 to 350 pounds, give or take.");
+            Label q_4 = SetQuestion("How much does Santa weigh?");
+            Label a_4 = SetAnswer("Santa is a bit big around the waist, but he needs to put on extra weight each year because he burns a lot of calories and pounds during Christmas week."+
+                "Santa is believed to weigh between 250 to 350 pounds, give or take.");
             TapGestureRecognizer t_4 = SetTap(a_4);
             q_4.GestureRecognizers.Add(t_4);
 

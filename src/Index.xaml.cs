@@ -57,11 +57,10 @@ namespace TrackSanta
                     await DisplayAlert("Alert", "Can't connect to billing.", "OK");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Billing errors are caught here so the page still builds, using the previously
                 // saved ad flag.
-                var error = ex.ToString();
             }
             finally
             {
